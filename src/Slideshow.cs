@@ -126,6 +126,16 @@ namespace DesktopSlideshow
         [NonSerialized]
         private Random R;
 
+        /// <summary>
+        /// A new slideshow has the placeholder name, no sources and its own random generator.
+        /// </summary>
+        public Slideshow()
+        {
+            _Name = "<empty slideshow>";
+            _Sources = new ArrayList();
+            R = new Random();
+        }
+
         public string Name
         {
             get { return _Name; }
@@ -209,7 +219,7 @@ namespace DesktopSlideshow
                 throw new SlideshowException("Error: slideshow has not been initialized; call Reset() first.");
             }
 
-            if(DisplayOrder == DisplayOrderEnum.Sequential)
+            if(DisplayOrder == DisplayOrderEnum.Ordered)
             {
                 //Select the next image in the list, unless we're at the end of file.
                 int retIndex = _CurrentIndex;
