@@ -337,6 +337,7 @@ namespace DesktopSlideshow {
 			}
 
 			CollectionChangedHelper();
+			UpdateUIControls();
 		}
 
 		private DialogResult EditSelectedSlideshow() {

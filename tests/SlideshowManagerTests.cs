@@ -139,6 +139,8 @@ namespace DesktopSlideshow.Tests
 				AnswerEditDialog("New", true);
 				Click(m, "EditButton");
 				Assert.Equal("New", List(m).Items[0].ToString());
+				Assert.Equal(-1, List(m).SelectedIndex);
+				Assert.False(Get<Button>(m, "EditButton").Enabled);
 			}
 			Assert.Equal(new[] { "New.slideshow" }, Store.GetFileNames("*.slideshow"));
 		}
