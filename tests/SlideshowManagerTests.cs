@@ -2,8 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
-using System.IO.IsolatedStorage;
-using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Xunit;
@@ -36,10 +34,9 @@ namespace DesktopSlideshow.Tests
 			Save("SlideshowManagerSettings", s);
 		}
 
-		private Slideshow SaveShow(Slideshow s)
+		private void SaveShow(Slideshow s)
 		{
 			Save(s.GetFilename(), s);
-			return s;
 		}
 
 		[Fact]
@@ -221,7 +218,7 @@ namespace DesktopSlideshow.Tests
 		{
 			Picture("a.png", 10, 10, Color.Red);
 			Picture("b.png", 20, 20, Color.Green);
-			Slideshow s = SaveShow(Show("Both", Pictures));
+			Slideshow s = Show("Both", Pictures);
 			s.Interval = new TimeSpan(1, 2, 3);
 			SaveShow(s);
 			using (SlideshowManager m = Start())
