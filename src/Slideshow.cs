@@ -264,9 +264,9 @@ namespace DesktopSlideshow
             StringBuilder tmp = new StringBuilder(_Name);
             ArrayList toReplace = new ArrayList();
             toReplace.AddRange(Path.InvalidPathChars);
-            // ':' and '\' are added on top of the invalid path chars so a name cannot become a
-            // drive or a subfolder.
-            toReplace.AddRange(new char[] {':', '\\'});
+            // ':', '\', '/', '*' and '?' are added on top of the invalid path chars so a name cannot
+            // become a drive, a subfolder or a wildcard.
+            toReplace.AddRange(new char[] {':', '\\', '/', '*', '?'});
             
             //Replace all invalid path chars with a legal string.
             foreach (char s in toReplace)

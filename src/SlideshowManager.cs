@@ -443,7 +443,7 @@ namespace DesktopSlideshow {
 				this.PauseResumeMenuItem.Text = "Restart Slideshow";
 				StopButton_Click(this, null);
 			}
-			else {
+			else if (this.SlideshowCollection.SelectedIndex >= 0) {
 				this.PauseResumeMenuItem.Text = "Stop Slideshow";
 				PlayButton_Click(this, null);
 			}

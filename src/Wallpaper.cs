@@ -129,6 +129,7 @@ namespace DesktopSlideshow
 				key.SetValue(@"WallpaperStyle", 1.ToString());
 				key.SetValue(@"TileWallpaper", 0.ToString());
 			}
+			key.Close();
 
 			// The registry values must be written before this call so the refresh picks up the new
 			// style.

@@ -112,7 +112,12 @@ namespace DesktopSlideshow.Tests
 				AnswerEditDialog("Trip", true, picture, Pictures);
 				Click(m, "NewButton");
 				Assert.Equal("Trip", List(m).Items[0].ToString());
+
+				AnswerEditDialog("Trip/2026", true, picture);
+				Click(m, "NewButton");
+				Assert.Equal("Trip/2026", List(m).Items[1].ToString());
 			}
+			Assert.Equal("Trip/2026", ((Slideshow) Load("Trip_00472026.slideshow")).Name);
 			Slideshow saved = (Slideshow) Load("Trip.slideshow");
 			Assert.Equal(2, saved.NumSources);
 			Assert.Equal(SourceTypeEnum.Directory, saved.GetSource(1).type);
@@ -252,6 +257,11 @@ namespace DesktopSlideshow.Tests
 				Click(m, "PauseResumeMenuItem");
 				Assert.True(Get<Timer>(m, "SlideshowTimer").Enabled);
 				Assert.Equal("Stop Slideshow", item.Text);
+				Click(m, "PauseResumeMenuItem");
+				Assert.False(Get<bool>(m, "Playing"));
+				Assert.Equal("Restart Slideshow", item.Text);
+
+				List(m).SelectedIndex = -1;
 				Click(m, "PauseResumeMenuItem");
 				Assert.False(Get<bool>(m, "Playing"));
 				Assert.Equal("Restart Slideshow", item.Text);
