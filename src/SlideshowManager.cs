@@ -741,12 +741,12 @@ namespace DesktopSlideshow {
 		static private bool DoSingleInstanceCheck() {
 			// The saved PID counts as a running instance only if a process with that id has the
 			// same name as this one. Otherwise the PID file is treated as stale and removed.
-			bool flag = false;
+			bool OkToStart = false;
 
 			IsolatedStorageFile IsoStorage = IsolatedStorageFile.GetUserStoreForAssembly();
 			String[] PIDFiles = IsoStorage.GetFileNames("PID");
 			if (PIDFiles.Length == 0) {
-				flag = true;
+				OkToStart = true;
 			}
 			else {
 				String PIDFilename = PIDFiles[0];
@@ -756,14 +756,14 @@ namespace DesktopSlideshow {
 						int PID = (int) bf.Deserialize(tmpstr);
 
 						System.Diagnostics.Process[] Processes = System.Diagnostics.Process.GetProcessesByName(System.Diagnostics.Process.GetCurrentProcess().ProcessName);
-						flag = true;
+						OkToStart = true;
 						foreach (System.Diagnostics.Process Proc in Processes) {
 							if (Proc.Id == PID) {
-								flag = false;
+								OkToStart = false;
 							}
 						}
 
-						if (flag) {
+						if (OkToStart) {
 							// if we are allowing a new Desktop Slideshow to be created, but there are PID files
 							// out there, kill them...
 							CleanupPIDFiles();
@@ -772,7 +772,7 @@ namespace DesktopSlideshow {
 				}
 			}
 
-			return flag;
+			return OkToStart;
 		}
 
 		/// <summary>
