@@ -28,9 +28,8 @@ namespace DesktopSlideshow
             // dialog shows the same picture as the tray icon the message text points to.
             System.Resources.ResourceManager resources = new
                 System.Resources.ResourceManager(typeof(SlideshowManager));
-            Icon ic = (Icon)resources.GetObject("$this.Icon");
             // A PictureBox takes an Image, so the Icon is converted to a Bitmap before assignment.
-            pictureBox1.Image = ic.ToBitmap();
+            pictureBox1.Image = ((Icon)resources.GetObject("$this.Icon")).ToBitmap();
 		}
 
 		/// <summary>

@@ -279,7 +279,7 @@ namespace DesktopSlideshow
 
             // A name of only bad characters still yields a non-empty base such as
             // "_0058.slideshow".
-            return tmp.ToString() + ".slideshow";;
+            return tmp.ToString() + ".slideshow";
         }
         
         /// <summary>

@@ -57,7 +57,7 @@ namespace DesktopSlideshow
 					{
 						// Scale to fit the whole image inside the screen keeping aspect ratio;
 						// e.g. 800x600 on 1920x1080 gives min(2.4, 1.8) = 1.8, so 1440x1080.
-						double scale = Math.Min((double)screenSize.Width / (double)b.Width, (double)screenSize.Height / (double)b.Height);
+						double scale = Math.Min((double)screenSize.Width / b.Width, (double)screenSize.Height / b.Height);
 
 						// Within 1% of the screen size the image is drawn unscaled, skipping a
 						// resample.
@@ -70,11 +70,10 @@ namespace DesktopSlideshow
 
 							using (Graphics fg = Graphics.FromImage(screen))
 							{
-								Brush fill = SystemBrushes.Desktop;
 								fg.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
 								// Fill first so the bars left around the image get the desktop
 								// colour.
-								fg.FillRectangle(fill, 0, 0, screenSize.Width, screenSize.Height);
+								fg.FillRectangle(SystemBrushes.Desktop, 0, 0, screenSize.Width, screenSize.Height);
 								fg.DrawImage(b, new Rectangle(zoomPos.X, zoomPos.Y, zoomedSize.Width, zoomedSize.Height));
 							}
 						}
