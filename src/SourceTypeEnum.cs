@@ -5,12 +5,12 @@ namespace DesktopSlideshow
 	/// </summary>
 	public enum SourceTypeEnum
 	{
-		/// <summary>
-		/// Fallback value for a source whose type is not recognized.
-		/// </summary>
 		File,
 		Directory,
 		URI,
+		/// <summary>
+		/// Fallback value for a source whose type is not recognized.
+		/// </summary>
 		BADTYPE
 	}
 }
